@@ -1,5 +1,3 @@
-using SelraNia.Common.ExitPoints;
-using SelraNia.Common.FuncExitPoints;
 using SelraNia.Common.Logging;
 using SelraNia.Mobile.Common.Entities;
 using SelraNia.Mobile.Common.Interfaces;
@@ -8,7 +6,6 @@ using SelraNia.Server.Data.Dashboard;
 using SelraNia.Server.Utilities;
 using SelraNia.Shared.Web.Common.Entities;
 using SelraNia.Shared.Web.Common.Entities.Enums;
-using SelraNia.Shared.Web.Common.Entities.Templates;
 using SelraNia.Shared.Web.Common.Entities.Views;
 using SelraNia.Shared.Web.Common.Helpers;
 using System;

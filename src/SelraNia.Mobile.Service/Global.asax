@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="SelraNia.Mobile.Service.Global" Language="C#" %>
