@@ -21,7 +21,7 @@ using Top.Service.Common;
 namespace SelraNia.Mobile.Service
 {
     [ServiceKnownType("GetKnownTypes", typeof(ServiceKnownTypesProvider))] // for sharing classes
-    [AspNetCompatibilityRequirements(RequirementsMode = System.ServiceModel.Activation.AspNetCompatibilityRequirementsMode.Allowed)]
+    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, MaxItemsInObjectGraph = int.MaxValue - 1)]
     public class MobileService : IMobileService
     {
@@ -123,7 +123,7 @@ namespace SelraNia.Mobile.Service
         }
 
 
-        public SelraNia.Shared.Web.Common.Entities.Item SaveItem(long delegateID, SelraNia.Shared.Web.Common.Entities.Item item)
+        public Item SaveItem(long delegateID, Item item)
         {
             PrincipalItem principal = GetPrincipal();
             string error;
@@ -131,7 +131,7 @@ namespace SelraNia.Mobile.Service
             return item;
         }
 
-        public SelraNia.Shared.Web.Common.Entities.Item SaveReminders(long delegateID, long docID, DateTime? reminderMe, DateTime? reminderAll)
+        public Item SaveReminders(long delegateID, long docID, DateTime? reminderMe, DateTime? reminderAll)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.SaveReminders(delegateID, docID, reminderMe, reminderAll);
@@ -145,7 +145,7 @@ namespace SelraNia.Mobile.Service
            
         }
 
-        public SelraNia.Shared.Web.Common.Entities.Item SetPriority(long delegateID, long docID, int priority)
+        public Item SetPriority(long delegateID, long docID, int priority)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.SetPriority(delegateID, docID, priority);
@@ -158,19 +158,19 @@ namespace SelraNia.Mobile.Service
             return UserModal.Modal.GetUsersByStr(str, type, false, false, -1);
         }
 
-        public SelraNia.Shared.Web.Common.Entities.Item AddAttachments(long delegateID, long docID, List<Attachment> attachments)
+        public Item AddAttachments(long delegateID, long docID, List<Attachment> attachments)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.AddAttachments(delegateID, docID, attachments, "", 0);
         }
 
-        public SelraNia.Shared.Web.Common.Entities.Item DeleteAttachment(long delegateID, long docID, long attachID)
+        public Item DeleteAttachment(long delegateID, long docID, long attachID)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.DeleteAttachment(delegateID, docID, attachID);
         }
 
-        public SelraNia.Shared.Web.Common.Entities.Attachment GetAttachment(long delegateID, long docID, long attachID)
+        public Attachment GetAttachment(long delegateID, long docID, long attachID)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.GetAttachment(delegateID, docID, attachID, false);
@@ -182,45 +182,45 @@ namespace SelraNia.Mobile.Service
             return WebModal.Modal.IsLegalAttachment(fileName);
         }
 
-        public List<SelraNia.Shared.Web.Common.Entities.Item> StartItems(long delegateID, long[] docIDs)
+        public List<Item> StartItems(long delegateID, long[] docIDs)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.StartItems(principal.PrincipalID, delegateID, docIDs);
         }
 
-        public List<SelraNia.Shared.Web.Common.Entities.Item> CloseItems(long delegateID, long[] docIDs, string comment)
+        public List<Item> CloseItems(long delegateID, long[] docIDs, string comment)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.CloseItems(principal.PrincipalID, delegateID, docIDs, comment, null, false);
         }
 
-        public List<SelraNia.Shared.Web.Common.Entities.Item> ReopenItem(long delegateID, long docID, string comment)
+        public List<Item> ReopenItem(long delegateID, long docID, string comment)
         {
             PrincipalItem principal = GetPrincipal();
             Item item = WebModal.Modal.ReopenItem(principal.PrincipalID, delegateID, docID, comment, new List<long>(), false);
             return new List<Item>() { item };
         }
 
-        public List<SelraNia.Shared.Web.Common.Entities.Item> CommentItem(long delegateID, long docID, string comment)
+        public List<Item> CommentItem(long delegateID, long docID, string comment)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.CommentItem(principal.PrincipalID, delegateID, docID, comment);
         }
 
-        public List<SelraNia.Shared.Web.Common.Entities.Item> RejectItem(long delegateID, long docID, string comment)
+        public List<Item> RejectItem(long delegateID, long docID, string comment)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.RejectItem(principal.PrincipalID, delegateID, docID, comment);
         }
 
-        public List<SelraNia.Shared.Web.Common.Entities.Item> FreezeItems(long delegateID, long[] docIDs, string comment)
+        public List<Item> FreezeItems(long delegateID, long[] docIDs, string comment)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.FreezeItems(principal.PrincipalID, delegateID, docIDs, comment);
 
         }
 
-        public List<SelraNia.Shared.Web.Common.Entities.Item> CancelItems(long delegateID, long[] docIDs, string comment)
+        public List<Item> CancelItems(long delegateID, long[] docIDs, string comment)
         {
             PrincipalItem principal = GetPrincipal();
             return WebModal.Modal.CancelItems(principal.PrincipalID, delegateID, docIDs, comment);
