@@ -65,7 +65,7 @@ namespace SelraNia.Mobile.Service
                 }
                 else
                 {
-                    views = DashboardModal.Modal.GetAllViews(delegateID, -1, refresh).FindAll(i => i.Query.DocType == DocTypes.Item).ToList();
+                    views = DashboardModal.Modal.GetAllViews(delegateID, -1, refresh).FindAll(i => i.Query.DocType == DocTypes.Item);
                 }
                 ViewItem view = views.Find(i => i.ViewID == viewID) ?? views.FirstOrDefault();
 
