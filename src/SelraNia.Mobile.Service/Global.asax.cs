@@ -23,12 +23,12 @@ namespace SelraNia.Mobile.Service
 
         protected void Application_Start(object sender, EventArgs e)
         {
-            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(MyHandler);
+            AppDomain.CurrentDomain.UnhandledException += LogUnhandledException;
             DataHandler.Add("GetMobileSettings", new GetMobileSettingsHandler());
             DataHandler.Add("MobileLogin", new MobileLoginHandler());
         }
 
-        private static void MyHandler(object sender, UnhandledExceptionEventArgs args)
+        private static void LogUnhandledException(object sender, UnhandledExceptionEventArgs args)
         {
             Exception e = (Exception)args.ExceptionObject;
             Log.Error(e.Message, e);
